@@ -241,8 +241,10 @@ namespace GoogleVoice
                     requestService.setUserCredentials(Driver.Instance.UserSettings.GMail_UserName, Driver.Instance.UserSettings.GMail_Password);
                     Uri postUri = new Uri(ContactsQuery.CreateContactsUri("default"));
                     // The inserted entry replaces the local one so later updates and deletes use
-                    // the server's copy; phone fields still point at the old entry's numbers.
+                    // the server's copy, and the phone fields are taken from it again.
                     contactEntry = requestService.Insert<ContactEntry>(postUri, contactEntry);
+                    homePhoneNumber = workPhoneNumber = cellPhoneNumber = gvPhoneNumber = null;
+                    load();
                     // Cleared only after a successful insert, so a failed save is retried as an
                     // insert.
                     newContact = false;

@@ -177,6 +177,19 @@ namespace GoogleVoice
             return false;
         }
 
+        protected static Regex smtpServerRegex = new Regex(@"^\s*(?<Host>[^:\s]+)(:(?<Port>\d{1,5}))?\s*$");
+
+        /// <summary>
+        /// Splits "host" or "host:port"; the port is 25 when none is given, and the host is empty
+        /// when the text is neither.
+        /// </summary>
+        public static int parseSMTPServer(string server, out string hostname)
+        {
+            Match match = smtpServerRegex.Match(server ?? "");
+            hostname = match.Groups["Host"].Value;
+            return (match.Groups["Port"].Success ? int.Parse(match.Groups["Port"].Value) : 25);
+        }
+
         public static string stripNonNumbers(string inText)
         {
             return stripViaRegex(inText, @"\D");
