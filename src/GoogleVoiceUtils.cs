@@ -17,7 +17,10 @@ namespace GoogleVoice
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(GoogleVoiceUtils));
 
-        protected static string baseUrl = Environment.GetEnvironmentVariable("GOOGLEVOICE_URL") ?? "https://www.google.com";
+        protected static string BaseUrl
+        {
+            get { return Environment.GetEnvironmentVariable("GOOGLEVOICE_URL") ?? "https://www.google.com"; }
+        }
 
         // Kept for the whole process, since each caller makes its own GoogleVoiceUtils.
         protected static string authToken;
@@ -41,7 +44,7 @@ namespace GoogleVoice
             {
                 using (WebClient client = new WebClient())
                 {
-                    Match match = authRegex.Match(Encoding.UTF8.GetString(client.UploadValues(baseUrl + "/accounts/ClientLogin", form)));
+                    Match match = authRegex.Match(Encoding.UTF8.GetString(client.UploadValues(BaseUrl + "/accounts/ClientLogin", form)));
                     authToken = (match.Success ? match.Groups["Token"].Value : null);
                 }
             }
@@ -67,7 +70,7 @@ namespace GoogleVoice
                 using (WebClient client = new WebClient())
                 {
                     client.Headers[HttpRequestHeader.Authorization] = "GoogleLogin auth=" + authToken;
-                    return client.DownloadString(baseUrl + "/voice");
+                    return client.DownloadString(BaseUrl + "/voice");
                 }
             }
             catch (WebException e)
@@ -119,7 +122,7 @@ namespace GoogleVoice
                 using (WebClient client = new WebClient())
                 {
                     client.Headers[HttpRequestHeader.Authorization] = "GoogleLogin auth=" + authToken;
-                    bool placed = callOkRegex.IsMatch(Encoding.UTF8.GetString(client.UploadValues(baseUrl + "/voice/call/connect/", form)));
+                    bool placed = callOkRegex.IsMatch(Encoding.UTF8.GetString(client.UploadValues(BaseUrl + "/voice/call/connect/", form)));
                     log.Info((placed ? "Placed call from " : "Call refused from ") + from + " to " + to);
                     return placed;
                 }

@@ -24,6 +24,16 @@ namespace GoogleVoice
 		private System.Windows.Forms.GroupBox groupBox1;
 		private System.Windows.Forms.CheckBox chkMonitorClipboard;
 		private System.Windows.Forms.CheckBox chkGmailUseGVCreds;
+		private System.Windows.Forms.CheckBox chkSMSEnable;
+		private System.Windows.Forms.Label lblSMSFromEMail;
+		private System.Windows.Forms.TextBox txtSMSFromEMail;
+		private System.Windows.Forms.Label lblSMTPServer;
+		private System.Windows.Forms.TextBox txtSMTPServer;
+		private System.Windows.Forms.CheckBox chkSMTPAuth;
+		private System.Windows.Forms.Label lblSMTPLogin;
+		private System.Windows.Forms.TextBox txtSMTPLogin;
+		private System.Windows.Forms.Label lblSMTPPassword;
+		private System.Windows.Forms.TextBox txtSMTPPassword;
 		
 		protected bool cancelled;
 
@@ -53,6 +63,16 @@ namespace GoogleVoice
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
 			this.chkMonitorClipboard = new System.Windows.Forms.CheckBox();
 			this.chkGmailUseGVCreds = new System.Windows.Forms.CheckBox();
+			this.chkSMSEnable = new System.Windows.Forms.CheckBox();
+			this.lblSMSFromEMail = new System.Windows.Forms.Label();
+			this.txtSMSFromEMail = new System.Windows.Forms.TextBox();
+			this.lblSMTPServer = new System.Windows.Forms.Label();
+			this.txtSMTPServer = new System.Windows.Forms.TextBox();
+			this.chkSMTPAuth = new System.Windows.Forms.CheckBox();
+			this.lblSMTPLogin = new System.Windows.Forms.Label();
+			this.txtSMTPLogin = new System.Windows.Forms.TextBox();
+			this.lblSMTPPassword = new System.Windows.Forms.Label();
+			this.txtSMTPPassword = new System.Windows.Forms.TextBox();
 			this.groupBox1.SuspendLayout();
 			this.SuspendLayout();
 			//
@@ -122,7 +142,7 @@ namespace GoogleVoice
 			//
 			// btnSave
 			//
-			this.btnSave.Location = new System.Drawing.Point(76, 209);
+			this.btnSave.Location = new System.Drawing.Point(76, 362);
 			this.btnSave.Name = "btnSave";
 			this.btnSave.Size = new System.Drawing.Size(75, 23);
 			this.btnSave.TabIndex = 8;
@@ -133,7 +153,7 @@ namespace GoogleVoice
 			// btnCancel
 			//
 			this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.btnCancel.Location = new System.Drawing.Point(171, 209);
+			this.btnCancel.Location = new System.Drawing.Point(171, 362);
 			this.btnCancel.Name = "btnCancel";
 			this.btnCancel.Size = new System.Drawing.Size(75, 23);
 			this.btnCancel.TabIndex = 9;
@@ -143,6 +163,16 @@ namespace GoogleVoice
 			//
 			// groupBox1
 			//
+			this.groupBox1.Controls.Add(this.txtSMTPPassword);
+			this.groupBox1.Controls.Add(this.lblSMTPPassword);
+			this.groupBox1.Controls.Add(this.txtSMTPLogin);
+			this.groupBox1.Controls.Add(this.lblSMTPLogin);
+			this.groupBox1.Controls.Add(this.chkSMTPAuth);
+			this.groupBox1.Controls.Add(this.txtSMTPServer);
+			this.groupBox1.Controls.Add(this.lblSMTPServer);
+			this.groupBox1.Controls.Add(this.txtSMSFromEMail);
+			this.groupBox1.Controls.Add(this.lblSMSFromEMail);
+			this.groupBox1.Controls.Add(this.chkSMSEnable);
 			this.groupBox1.Controls.Add(this.chkGmailUseGVCreds);
 			this.groupBox1.Controls.Add(this.chkMonitorClipboard);
 			this.groupBox1.Controls.Add(this.lblGMailPassword);
@@ -156,7 +186,7 @@ namespace GoogleVoice
 			this.groupBox1.Controls.Add(this.chkSaveGCPassword);
 			this.groupBox1.Location = new System.Drawing.Point(12, 12);
 			this.groupBox1.Name = "groupBox1";
-			this.groupBox1.Size = new System.Drawing.Size(332, 252);
+			this.groupBox1.Size = new System.Drawing.Size(332, 405);
 			this.groupBox1.TabIndex = 11;
 			this.groupBox1.TabStop = false;
 			//
@@ -181,12 +211,98 @@ namespace GoogleVoice
 			this.chkGmailUseGVCreds.UseVisualStyleBackColor = true;
 			this.chkGmailUseGVCreds.CheckedChanged += new System.EventHandler(this.chkGmailUseGVCreds_CheckedChanged);
 			//
+			// chkSMSEnable
+			//
+			this.chkSMSEnable.AutoSize = true;
+			this.chkSMSEnable.Location = new System.Drawing.Point(26, 200);
+			this.chkSMSEnable.Name = "chkSMSEnable";
+			this.chkSMSEnable.Size = new System.Drawing.Size(82, 17);
+			this.chkSMSEnable.TabIndex = 20;
+			this.chkSMSEnable.Text = "Enable SMS";
+			this.chkSMSEnable.UseVisualStyleBackColor = true;
+			//
+			// lblSMSFromEMail
+			//
+			this.lblSMSFromEMail.AutoSize = true;
+			this.lblSMSFromEMail.Location = new System.Drawing.Point(51, 226);
+			this.lblSMSFromEMail.Name = "lblSMSFromEMail";
+			this.lblSMSFromEMail.Size = new System.Drawing.Size(69, 13);
+			this.lblSMSFromEMail.TabIndex = 21;
+			this.lblSMSFromEMail.Text = "From E-Mail: ";
+			//
+			// txtSMSFromEMail
+			//
+			this.txtSMSFromEMail.Location = new System.Drawing.Point(148, 223);
+			this.txtSMSFromEMail.Name = "txtSMSFromEMail";
+			this.txtSMSFromEMail.Size = new System.Drawing.Size(157, 20);
+			this.txtSMSFromEMail.TabIndex = 22;
+			//
+			// lblSMTPServer
+			//
+			this.lblSMTPServer.AutoSize = true;
+			this.lblSMTPServer.Location = new System.Drawing.Point(51, 252);
+			this.lblSMTPServer.Name = "lblSMTPServer";
+			this.lblSMTPServer.Size = new System.Drawing.Size(74, 13);
+			this.lblSMTPServer.TabIndex = 23;
+			this.lblSMTPServer.Text = "SMTP Server: ";
+			//
+			// txtSMTPServer
+			//
+			this.txtSMTPServer.Location = new System.Drawing.Point(148, 249);
+			this.txtSMTPServer.Name = "txtSMTPServer";
+			this.txtSMTPServer.Size = new System.Drawing.Size(157, 20);
+			this.txtSMTPServer.TabIndex = 24;
+			//
+			// chkSMTPAuth
+			//
+			this.chkSMTPAuth.AutoSize = true;
+			this.chkSMTPAuth.Location = new System.Drawing.Point(54, 276);
+			this.chkSMTPAuth.Name = "chkSMTPAuth";
+			this.chkSMTPAuth.Size = new System.Drawing.Size(200, 17);
+			this.chkSMTPAuth.TabIndex = 25;
+			this.chkSMTPAuth.Text = "SMTP server requires authentication";
+			this.chkSMTPAuth.UseVisualStyleBackColor = true;
+			this.chkSMTPAuth.CheckedChanged += new System.EventHandler(this.chkSMTPAuth_CheckedChanged);
+			//
+			// lblSMTPLogin
+			//
+			this.lblSMTPLogin.AutoSize = true;
+			this.lblSMTPLogin.Location = new System.Drawing.Point(51, 302);
+			this.lblSMTPLogin.Name = "lblSMTPLogin";
+			this.lblSMTPLogin.Size = new System.Drawing.Size(69, 13);
+			this.lblSMTPLogin.TabIndex = 26;
+			this.lblSMTPLogin.Text = "SMTP Login: ";
+			//
+			// txtSMTPLogin
+			//
+			this.txtSMTPLogin.Location = new System.Drawing.Point(148, 299);
+			this.txtSMTPLogin.Name = "txtSMTPLogin";
+			this.txtSMTPLogin.Size = new System.Drawing.Size(157, 20);
+			this.txtSMTPLogin.TabIndex = 27;
+			//
+			// lblSMTPPassword
+			//
+			this.lblSMTPPassword.AutoSize = true;
+			this.lblSMTPPassword.Location = new System.Drawing.Point(51, 328);
+			this.lblSMTPPassword.Name = "lblSMTPPassword";
+			this.lblSMTPPassword.Size = new System.Drawing.Size(88, 13);
+			this.lblSMTPPassword.TabIndex = 28;
+			this.lblSMTPPassword.Text = "SMTP Password: ";
+			//
+			// txtSMTPPassword
+			//
+			this.txtSMTPPassword.Location = new System.Drawing.Point(148, 325);
+			this.txtSMTPPassword.Name = "txtSMTPPassword";
+			this.txtSMTPPassword.PasswordChar = '*';
+			this.txtSMTPPassword.Size = new System.Drawing.Size(157, 20);
+			this.txtSMTPPassword.TabIndex = 29;
+			//
 			// SettingsForm
 			//
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.CancelButton = this.btnCancel;
-			this.ClientSize = new System.Drawing.Size(357, 283);
+			this.ClientSize = new System.Drawing.Size(357, 436);
 			this.Controls.Add(this.groupBox1);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
 			this.Name = "SettingsForm";
@@ -232,9 +348,17 @@ namespace GoogleVoice
 			
 			chkMonitorClipboard.Checked = settings.Monitor_Clipboard;
 			
+			chkSMSEnable.Checked = settings.SMS_Enable;
+			txtSMSFromEMail.Text = settings.SMS_FromEMail;
+			txtSMTPServer.Text = settings.SMS_SMTPServer;
+			chkSMTPAuth.Checked = settings.SMS_EnableSMTPAuth;
+			txtSMTPLogin.Text = settings.SMS_SMTPLogin;
+			txtSMTPPassword.Text = settings.SMS_SMTPPassword;
+			
 			// Setting Checked above raises CheckedChanged only when the value differs, so the
 			// enabled states are synced explicitly here.
 			chkLoadGMail_CheckedChanged(sender, e);
+			chkSMTPAuth_CheckedChanged(sender, e);
 		}
 		
 		void btnCancel_Click(object sender, System.EventArgs e)
@@ -264,6 +388,30 @@ namespace GoogleVoice
 				}
 			}
 			
+			if (chkSMSEnable.Checked == true)
+			{
+				// A server counts only when it greets as SMTP; the port is 25 unless given.
+				string hostname;
+				int port = Utils.parseSMTPServer(txtSMTPServer.Text, out hostname);
+				
+				if (Utils.isValidEmailAddress(txtSMSFromEMail.Text) == false)
+				{
+					MessageBox.Show("Please enter a valid From e-mail address.",
+					                "Error",
+					                MessageBoxButtons.OK,
+					                MessageBoxIcon.Error);
+					return;
+				}
+				if (Utils.isValidSMTPServer(hostname, port) == false)
+				{
+					MessageBox.Show("The SMTP server " + txtSMTPServer.Text + " did not answer as an SMTP server.",
+					                "Error",
+					                MessageBoxButtons.OK,
+					                MessageBoxIcon.Error);
+					return;
+				}
+			}
+			
 			settings.GV_SavePassword = chkSaveGCPassword.Checked;
 			// Unticking erases the stored GV password as well as stopping future saves.
 			if (chkSaveGCPassword.Checked == false)
@@ -285,6 +433,13 @@ namespace GoogleVoice
 			
 			settings.Monitor_Clipboard = chkMonitorClipboard.Checked;
 			
+			settings.SMS_Enable = chkSMSEnable.Checked;
+			settings.SMS_FromEMail = txtSMSFromEMail.Text;
+			settings.SMS_SMTPServer = txtSMTPServer.Text;
+			settings.SMS_EnableSMTPAuth = chkSMTPAuth.Checked;
+			settings.SMS_SMTPLogin = txtSMTPLogin.Text;
+			settings.SMS_SMTPPassword = txtSMTPPassword.Text;
+			
 			this.Hide();
 		}
 		
@@ -298,6 +453,13 @@ namespace GoogleVoice
 			lblGMailPassword.Enabled = !chkGmailUseGVCreds.Checked;
 			txtGMailUserID.Enabled = !chkGmailUseGVCreds.Checked;
 			txtGMailPassword.Enabled = !chkGmailUseGVCreds.Checked;
+		}
+		void chkSMTPAuth_CheckedChanged(object sender, System.EventArgs e)
+		{
+			lblSMTPLogin.Enabled = chkSMTPAuth.Checked;
+			lblSMTPPassword.Enabled = chkSMTPAuth.Checked;
+			txtSMTPLogin.Enabled = chkSMTPAuth.Checked;
+			txtSMTPPassword.Enabled = chkSMTPAuth.Checked;
 		}
 	}
 }
