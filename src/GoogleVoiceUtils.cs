@@ -33,7 +33,7 @@ namespace GoogleVoice
 
         public bool login()
         {
-            authToken = null;
+            string token = null;
             NameValueCollection form = new NameValueCollection();
             form["accountType"] = "GOOGLE";
             form["Email"] = Driver.Instance.UserSettings.GV_UserName;
@@ -45,15 +45,17 @@ namespace GoogleVoice
                 using (WebClient client = new WebClient())
                 {
                     Match match = authRegex.Match(Encoding.UTF8.GetString(client.UploadValues(BaseUrl + "/accounts/ClientLogin", form)));
-                    authToken = (match.Success ? match.Groups["Token"].Value : null);
+                    token = (match.Success ? match.Groups["Token"].Value : null);
                 }
             }
             catch (WebException e)
             {
                 log.Error("Google Voice login failed: " + e.Message);
             }
-            log.Debug("Google Voice login " + (authToken != null ? "succeeded" : "refused") + " for " + form["Email"]);
-            return authToken != null;
+            // Set once at the end, so a login on another thread never sees the token cleared.
+            authToken = token;
+            log.Debug("Google Voice login " + (token != null ? "succeeded" : "refused") + " for " + form["Email"]);
+            return token != null;
         }
 
         /// <summary>
