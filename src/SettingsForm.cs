@@ -374,10 +374,10 @@ namespace GoogleVoice
 			
 			UserSettings settings = Driver.Instance.UserSettings;
 			
-			if (chkLoadGMail.Checked == true)
+			if (chkLoadGMail.Checked == true && chkGmailUseGVCreds.Checked == false)
 			{
-				// Both fields are required whenever GMail loading is on, even with the use-GV box
-				// ticked. On failure the form stays open and nothing is saved.
+				// Both fields are required while GMail loading is on without the use-GV box. On
+				// failure the form stays open and nothing is saved.
 				if (txtGMailUserID.Text.Length == 0 || txtGMailPassword.Text.Length == 0)
 				{
 					MessageBox.Show("Please enter your GMail credentials.",

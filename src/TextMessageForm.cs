@@ -9,9 +9,9 @@ namespace GoogleVoice
     public class TextMessageForm : Form
     {
         /// <summary>
-        /// Defaults to false, so closing the window another way reads as not cancelled.
+        /// Defaults to true, so closing the window another way reads as cancelled.
         /// </summary>
-        protected bool cancelled;
+        protected bool cancelled = true;
 
         private System.ComponentModel.IContainer components = null;
         private TextBox txtMessage;

@@ -85,6 +85,7 @@ namespace GoogleVoice
             catch (IOException e)
             {
                 log.Error("Error reading welcome message from " + hostname + ":" + port + ": " + e.Message);
+                tcpConn.Close();
                 return false;
             }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using GoogleVoice;
@@ -42,6 +43,32 @@ public class FormsTests
         Find<Button>(form, "btnCancel").PerformClick();
         Assert.True(form.Cancelled);
         Assert.False(settings.Monitor_Clipboard);
+
+        // With the GV credentials ticked the disabled GMail fields are not asked for; a refusal
+        // would show a message box, which the timer closes.
+        settings.GMail_LoadContacts = settings.GMail_UseGVCredentials = true;
+        settings.GMail_UserName = settings.GMail_Password = "";
+        System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 2000, Enabled = true };
+        closer.Tick += delegate { foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f.Text == "Error").ToArray()) open.Close(); };
+        form = new SettingsForm();
+        form.Show();
+        Find<Button>(form, "btnSave").PerformClick();
+        closer.Dispose();
+        Assert.False(form.Visible);
+    }
+
+    [Fact]
+    public void TextMessageReadsAsCancelledUnlessSent()
+    {
+        TextMessageForm form = new TextMessageForm();
+        form.Show();
+        form.Close();
+        Assert.True(form.Cancelled);
+
+        form = new TextMessageForm();
+        form.Show();
+        Find<Button>(form, "btnSend").PerformClick();
+        Assert.False(form.Cancelled);
     }
 
     [Fact]
