@@ -15,8 +15,8 @@ namespace GoogleVoice
 		private bool cancelled;
 		private SynchronizationContext synchronizationContext;
 		private System.Windows.Forms.Button btnCall;
-		private System.Windows.Forms.Label label3;
-		private System.Windows.Forms.Label label4;
+		private System.Windows.Forms.Label lblFrom;
+		private System.Windows.Forms.Label lblTo;
 		private System.Windows.Forms.Button btnCancel;
 		private System.Windows.Forms.ComboBox cmbFrom;
 		private System.Windows.Forms.MaskedTextBox txtTo;
@@ -133,8 +133,8 @@ namespace GoogleVoice
 		{
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DialerForm));
 			this.btnCall = new System.Windows.Forms.Button();
-			this.label3 = new System.Windows.Forms.Label();
-			this.label4 = new System.Windows.Forms.Label();
+			this.lblFrom = new System.Windows.Forms.Label();
+			this.lblTo = new System.Windows.Forms.Label();
 			this.btnCancel = new System.Windows.Forms.Button();
 			this.cmbFrom = new System.Windows.Forms.ComboBox();
 			this.txtTo = new System.Windows.Forms.MaskedTextBox();
@@ -149,21 +149,21 @@ namespace GoogleVoice
 			this.btnCall.Text = "Call";
 			this.btnCall.Click += new System.EventHandler(this.btnCall_Click);
 			//
-			// label3
+			// lblFrom
 			//
-			this.label3.Location = new System.Drawing.Point(20, 51);
-			this.label3.Name = "label3";
-			this.label3.Size = new System.Drawing.Size(83, 19);
-			this.label3.TabIndex = 15;
-			this.label3.Text = "From:";
+			this.lblFrom.Location = new System.Drawing.Point(20, 51);
+			this.lblFrom.Name = "lblFrom";
+			this.lblFrom.Size = new System.Drawing.Size(83, 19);
+			this.lblFrom.TabIndex = 15;
+			this.lblFrom.Text = "From:";
 			//
-			// label4
+			// lblTo
 			//
-			this.label4.Location = new System.Drawing.Point(20, 21);
-			this.label4.Name = "label4";
-			this.label4.Size = new System.Drawing.Size(83, 20);
-			this.label4.TabIndex = 14;
-			this.label4.Text = "To:";
+			this.lblTo.Location = new System.Drawing.Point(20, 21);
+			this.lblTo.Name = "lblTo";
+			this.lblTo.Size = new System.Drawing.Size(83, 20);
+			this.lblTo.TabIndex = 14;
+			this.lblTo.Text = "To:";
 			//
 			// btnCancel
 			//
@@ -202,8 +202,8 @@ namespace GoogleVoice
 			this.Controls.Add(this.cmbFrom);
 			this.Controls.Add(this.btnCancel);
 			this.Controls.Add(this.btnCall);
-			this.Controls.Add(this.label3);
-			this.Controls.Add(this.label4);
+			this.Controls.Add(this.lblFrom);
+			this.Controls.Add(this.lblTo);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.MaximizeBox = false;

@@ -12,7 +12,7 @@ namespace GoogleVoice
 	public class SettingsForm : System.Windows.Forms.Form
 	{
 		private System.ComponentModel.IContainer components;
-		private System.Windows.Forms.CheckBox chkSaveGCPassword;
+		private System.Windows.Forms.CheckBox chkSaveGVPassword;
 		private System.Windows.Forms.CheckBox chkLoadOutlook;
 		private System.Windows.Forms.CheckBox chkLoadGMail;
 		private System.Windows.Forms.TextBox txtGMailUserID;
@@ -51,7 +51,7 @@ namespace GoogleVoice
 		}
 		
 		void InitializeComponent() {
-			this.chkSaveGCPassword = new System.Windows.Forms.CheckBox();
+			this.chkSaveGVPassword = new System.Windows.Forms.CheckBox();
 			this.chkLoadOutlook = new System.Windows.Forms.CheckBox();
 			this.chkLoadGMail = new System.Windows.Forms.CheckBox();
 			this.txtGMailUserID = new System.Windows.Forms.TextBox();
@@ -76,15 +76,15 @@ namespace GoogleVoice
 			this.groupBox1.SuspendLayout();
 			this.SuspendLayout();
 			//
-			// chkSaveGCPassword
+			// chkSaveGVPassword
 			//
-			this.chkSaveGCPassword.AutoSize = true;
-			this.chkSaveGCPassword.Location = new System.Drawing.Point(26, 23);
-			this.chkSaveGCPassword.Name = "chkSaveGCPassword";
-			this.chkSaveGCPassword.Size = new System.Drawing.Size(118, 17);
-			this.chkSaveGCPassword.TabIndex = 1;
-			this.chkSaveGCPassword.Text = "Save GV Password";
-			this.chkSaveGCPassword.UseVisualStyleBackColor = true;
+			this.chkSaveGVPassword.AutoSize = true;
+			this.chkSaveGVPassword.Location = new System.Drawing.Point(26, 23);
+			this.chkSaveGVPassword.Name = "chkSaveGVPassword";
+			this.chkSaveGVPassword.Size = new System.Drawing.Size(118, 17);
+			this.chkSaveGVPassword.TabIndex = 1;
+			this.chkSaveGVPassword.Text = "Save GV Password";
+			this.chkSaveGVPassword.UseVisualStyleBackColor = true;
 			//
 			// chkLoadOutlook
 			//
@@ -183,7 +183,7 @@ namespace GoogleVoice
 			this.groupBox1.Controls.Add(this.txtGMailUserID);
 			this.groupBox1.Controls.Add(this.chkLoadGMail);
 			this.groupBox1.Controls.Add(this.chkLoadOutlook);
-			this.groupBox1.Controls.Add(this.chkSaveGCPassword);
+			this.groupBox1.Controls.Add(this.chkSaveGVPassword);
 			this.groupBox1.Location = new System.Drawing.Point(12, 12);
 			this.groupBox1.Name = "groupBox1";
 			this.groupBox1.Size = new System.Drawing.Size(332, 405);
@@ -336,7 +336,7 @@ namespace GoogleVoice
 			
 			UserSettings settings = Driver.Instance.UserSettings;
 			
-			chkSaveGCPassword.Checked = settings.GV_SavePassword;
+			chkSaveGVPassword.Checked = settings.GV_SavePassword;
 			
 			chkLoadOutlook.Checked = settings.Outlook_LoadContacts;
 			chkLoadGMail.Checked = settings.GMail_LoadContacts;
@@ -412,9 +412,9 @@ namespace GoogleVoice
 				}
 			}
 			
-			settings.GV_SavePassword = chkSaveGCPassword.Checked;
+			settings.GV_SavePassword = chkSaveGVPassword.Checked;
 			// Unticking erases the stored GV password as well as stopping future saves.
-			if (chkSaveGCPassword.Checked == false)
+			if (chkSaveGVPassword.Checked == false)
 			{
 				//clear out the saved GV password if the checkbox is unchecked.
 				settings.GV_Password = "";
