@@ -168,7 +168,7 @@ namespace GoogleVoice
 			ThreadPool.QueueUserWorkItem(new WaitCallback(_reloadMyNumbers));
 		}
 		
-		protected void _reloadMyNumbers(Object x)
+		protected void _reloadMyNumbers(Object state)
 		{
 			log.Debug("Beginning load of GV numbers.");
 			
@@ -195,7 +195,7 @@ namespace GoogleVoice
 			ThreadPool.QueueUserWorkItem(new WaitCallback(_getMyGVNumber));
 		}
 		
-		protected void _getMyGVNumber(Object x)
+		protected void _getMyGVNumber(Object state)
 		{
 			log.Debug("Beginning to get my GV number.");
 			

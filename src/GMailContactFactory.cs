@@ -49,11 +49,9 @@ namespace GoogleVoice
                 query.NumberToRetrieve = MAX_CONTACTS;
                 // Errors from the query are not caught here and reach the caller.
                 ContactsFeed feed = requestService.Query(query);
-                Contact contact;
                 foreach (ContactEntry contactEntry in feed.Entries)
                 {
-                    contact = new GMailContact(contactEntry);
-                    results.Add(contact);
+                    results.Add(new GMailContact(contactEntry));
                 }
             }
             return results;

@@ -40,9 +40,7 @@ namespace GoogleVoice
         {
             string pattern = @"^[A-Z0-9._%+-]+@[A-Z0-9.-]+\.[A-Z]{2,4}$";
             Regex regex = new Regex(pattern, RegexOptions.IgnoreCase);
-            Match match = regex.Match(email);
-            Boolean result = match.Success;
-            return result;
+            return regex.Match(email).Success;
         }
 
         /// <summary>
